@@ -9,16 +9,6 @@ namespace DocSearchIntegration.Client.Helper {
     /// Builds and recognizes file names for order files ("&lt;orderId&gt;_&lt;guid&gt;") and update
     /// message files ("&lt;type&gt;_&lt;guid&gt;").
     /// </summary>
-    public interface IFileHelper {
-        bool TryGetVersionAndOrderId(string fileName , out int? orderId , out Guid? version);
-        void GetDocSearchUpdateMessageFileName(int searchOrderId , string guidString , out string lockFileName , out string xmlFileName);
-        bool TryUpdateMessageId(string fileName , out Guid? messageId);
-        string GetMenuUpdateFileName(UpdateMessageType messageType , Guid messageId);
-        Match MatchingMenuUpdateFileNamePattern(string name);
-
-        void SafeDelete(string fileName);
-    }
-
     public class FileHelper : IFileHelper {
         /// <summary>
         /// Matches text shaped like a GUID that comes right after an underscore. The GUID groups

@@ -6,11 +6,6 @@ namespace DocSearchIntegration.Client.Helper {
     /// <summary>
     /// Each method returns the value passed in when the XML has nothing to override it with.
     /// </summary>
-    public interface IOrderXmlHelper {
-        int? GetorderId(int? orderId , XElement orderXml);
-        Guid? GetMessageVersion(Guid? version , XElement orderXml);
-    }
-
     public class OrderXmlHelper : IOrderXmlHelper {
         #region IOrderXmlHelper Members
 
