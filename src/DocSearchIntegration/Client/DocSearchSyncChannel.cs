@@ -163,7 +163,9 @@ namespace DocSearchIntegration.Client
                 if (client.State == CommunicationState.Opened)
                 {
                     client.Disconnect(ClientContext.GetInstance.Arguments.FirmId);
-                    client.Close();
+                    // Under Mono a duplex client never finishes closing, and Close() without a
+                    // timeout waits a minute, so the binding's closeTimeout bounds it.
+                    ((ICommunicationObject)client).Close(client.Endpoint.Binding.CloseTimeout);
                 }
 
                 client = null;

@@ -74,13 +74,14 @@ namespace DocSearchIntegration.Client
             // now we got the ids, let's get the files from the webservice
             IEnumerable<string> files = SearchInfoHelper.GetFiles(searchInfo);
 
-            SearchFileServiceClient fileClient = new SearchFileServiceClient();
-
             List<string> fullPath = new List<string>();
             try
             {
                 foreach (string file in files)
                 {
+                    // A streamed net.tcp channel carries one request under Mono, so each file gets
+                    // its own client.
+                    SearchFileServiceClient fileClient = new SearchFileServiceClient();
                     using (Stream incomingFileStream = fileClient.GetSearchFile(file))
                     {
                         // Path.GetFileName drops any directory part of the remote name. Two remote

@@ -19,8 +19,9 @@ namespace DocSearchIntegration.Client.Helper {
         /// </summary>
         public static bool IsProcessRunning(int processId) {
             try {
-                Process.GetProcessById(processId);
-                return true;
+                // Mono keeps finding a process that has ended until it is asked whether it has
+                // exited.
+                return !Process.GetProcessById(processId).HasExited;
             } catch (ArgumentException) {
                 return false;
             }
