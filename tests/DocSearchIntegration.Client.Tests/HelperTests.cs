@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -30,6 +31,19 @@ namespace DocSearchIntegration.Client.Tests {
             string lockFile, xmlFile;
             helper.GetDocSearchUpdateMessageFileName(42, "g", out lockFile, out xmlFile);
             Assert.Equal(new[] { "42_g.lock", "42_g.xml" }, new[] { lockFile, xmlFile });
+        }
+
+        [Fact]
+        public void SafeXmlReaderAddsTheRootElementOfTheFile() {
+            var path = Path.GetTempFileName();
+            try {
+                File.WriteAllText(path, "<?xml version=\"1.0\"?><!-- order --><Order><OrderId>42</OrderId></Order>");
+                var xml = new XElement("Loaded");
+                new SafeXmlReader().LoadWithLock(xml, path);
+                Assert.Equal("42", (string)xml.Element("Order").Element("OrderId"));
+            } finally {
+                File.Delete(path);
+            }
         }
 
         [Fact]

@@ -110,6 +110,16 @@ namespace DocSearchIntegration.Client.Tests {
             return Directory.Exists(logs) ? string.Concat(Directory.GetFiles(logs).Select(File.ReadAllText)) : "";
         }
 
+        /// <summary>
+        /// Counts the established TCP connections of this machine that have the port at either end.
+        /// </summary>
+        public static int EstablishedConnections(int port) {
+            var hexPort = ":" + port.ToString("X4");
+            return new[] { "/proc/net/tcp", "/proc/net/tcp6" }.Where(File.Exists).SelectMany(File.ReadLines)
+                .Select(line => line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Count(columns => columns[3] == "01" && (columns[1].EndsWith(hexPort) || columns[2].EndsWith(hexPort)));
+        }
+
         public static bool WaitFor(Func<bool> condition, int seconds) {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition()) {

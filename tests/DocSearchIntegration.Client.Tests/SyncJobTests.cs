@@ -98,6 +98,7 @@ namespace DocSearchIntegration.Client.Tests {
                 Assert.Equal(
                     new[] { "DeleteSearchOrder 43", "DeleteSearchOrderByVersionAndOrderId 42 " + version, "DeleteUpdateMessage " + messageId },
                     File.ReadAllLines(commands).OrderBy(line => line));
+                Assert.True(Sandbox.WaitFor(() => Sandbox.EstablishedConnections(8733) == 0, 5), "a command client was left open");
             }
         }
 

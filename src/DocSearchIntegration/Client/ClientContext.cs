@@ -86,8 +86,8 @@ namespace DocSearchIntegration.Client {
         }
 
         private void ParseArguments() {
-            // Steps by two, so every flag, including "-d", must be followed by a value. A bare
-            // "-d" shifts the pairs out of step.
+            // Steps by two, so every flag but "-d" must be followed by a value. "-d" may stand
+            // alone: when a flag follows it, the loop steps back by one.
             for (var i = 0; i < args.Length; i+=2) {
                 if (args[i].ToLower() == "-f") {
                     FirmId = int.Parse(args[i + 1]);
@@ -97,6 +97,9 @@ namespace DocSearchIntegration.Client {
                     TimeToLiveInSeconds = int.Parse(args[i + 1]);
                 } else if (args[i].ToLower() == "-d") {
                     IsDebugMode = true;
+                    if (i + 1 < args.Length && args[i + 1].StartsWith("-")) {
+                        i--;
+                    }
                 }
             }
         }

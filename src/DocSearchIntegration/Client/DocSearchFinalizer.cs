@@ -41,16 +41,19 @@ namespace DocSearchIntegration.Client {
                 // it deletes by order id alone. An order file with no OrderId sends nothing.
                 if (fileHelper.TryGetVersionAndOrderId(f, out versionOrderId, out version)) {
                 // delete order file. it could be in the handling.
+                    CommandServiceClient commandClient = null;
                     try {
                         if (versionOrderId.HasValue) {
-                            // A new client is made for each file. Only CommunicationException is
-                            // caught, so other errors stop the loop for the remaining files.
-                            var commandClient = new CommandServiceClient();
+                            // A new client is made for each file and closed after its command, or
+                            // aborted when it failed. Only CommunicationException is caught, so
+                            // other errors stop the loop for the remaining files.
+                            commandClient = new CommandServiceClient();
                             if (version.HasValue) {
                                 commandClient.DeleteSearchOrderByVersionAndOrderId(versionOrderId.Value, version.Value);
                             } else {
                                 commandClient.DeleteSearchOrder(versionOrderId.Value);
                             }
+                            commandClient.Close();
 
                             transactionLogger.LogTransaction(
                                 versionOrderId
@@ -73,19 +76,29 @@ namespace DocSearchIntegration.Client {
                             , NLog.LogLevel.Error
                             );
                         LogHelper.LogError(cex);
+                    } finally {
+                        if (commandClient != null) {
+                            commandClient.Abort();
+                        }
                     }
 
                 } else {
                     System.Guid? messageId;
                     if (fileHelper.TryUpdateMessageId(f, out messageId)) {
                         // delete menu update file. it could be in the handling.
+                        CommandServiceClient commandClient = null;
                         try {
                             if (messageId.HasValue) {
-                                var commandClient = new CommandServiceClient();
+                                commandClient = new CommandServiceClient();
                                 commandClient.DeleteUpdateMessage(messageId.Value);
+                                commandClient.Close();
                             }
                         } catch (CommunicationException cex) {
                             LogHelper.LogError(cex);
+                        } finally {
+                            if (commandClient != null) {
+                                commandClient.Abort();
+                            }
                         }
                     }
                 }

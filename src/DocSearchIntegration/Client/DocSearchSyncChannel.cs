@@ -158,14 +158,18 @@ namespace DocSearchIntegration.Client
 
             try
             {
-                // Disconnect is sent only on an Opened channel. Otherwise the client is just
-                // dropped.
+                // Disconnect is sent only on an Opened channel. Otherwise the client is aborted,
+                // which releases a faulted or never opened channel.
                 if (client.State == CommunicationState.Opened)
                 {
                     client.Disconnect(ClientContext.GetInstance.Arguments.FirmId);
                     // Under Mono a duplex client never finishes closing, and Close() without a
                     // timeout waits a minute, so the binding's closeTimeout bounds it.
                     ((ICommunicationObject)client).Close(client.Endpoint.Binding.CloseTimeout);
+                }
+                else
+                {
+                    client.Abort();
                 }
 
                 client = null;

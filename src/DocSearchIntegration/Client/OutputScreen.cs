@@ -23,10 +23,13 @@ namespace DocSearchIntegration.Client
 
         private void OnControlHandleCreated(object sender, EventArgs e)
         {
-            if (buffer != null)
+            lock (bufferLock)
             {
-                output.AppendText(buffer.ToString());
-                buffer = null;
+                if (buffer != null)
+                {
+                    output.AppendText(buffer.ToString());
+                    buffer = null;
+                }
             }
         }
 
@@ -56,11 +59,14 @@ namespace DocSearchIntegration.Client
 
         private void BufferText(string text)
         {
-            if (buffer == null)
+            lock (bufferLock)
             {
-                buffer = new StringBuilder();
+                if (buffer == null)
+                {
+                    buffer = new StringBuilder();
+                }
+                buffer.Append(text);
             }
-            buffer.Append(text);
         }
 
         private void AppendText(string text)
@@ -69,10 +75,13 @@ namespace DocSearchIntegration.Client
             // text is flushed first so the output keeps its order.
             guiContext.Send(param0 =>
                 {
-                    if (buffer != null)
+                    lock (bufferLock)
                     {
-                        output.AppendText(buffer.ToString());
-                        buffer = null;
+                        if (buffer != null)
+                        {
+                            output.AppendText(buffer.ToString());
+                            buffer = null;
+                        }
                     }
 
                     output.AppendText(text);
@@ -87,6 +96,7 @@ namespace DocSearchIntegration.Client
 
         private readonly TextBoxBase output;
         private StringBuilder buffer;
+        private readonly object bufferLock = new object();
 
         private readonly SynchronizationContext guiContext;
     }

@@ -38,6 +38,7 @@ namespace DocSearchIntegration.Client {
                 using (var stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.None)) {
                     using (var xreader = new XmlTextReader(stream)) {
                         xreader.XmlResolver = null;
+                        xreader.MoveToContent();
                         xml.Add(XNode.ReadFrom(xreader));
                     }
                 }
@@ -55,9 +56,8 @@ namespace DocSearchIntegration.Client {
         }
 
         private static bool IsSharingException(IOException ioex) {
-            // The sharing check compares English message text, so on a localized system it never
-            // matches and no retry happens.
-            return ioex.Message.EndsWith("because it is being used by another process.");
+            // ERROR_SHARING_VIOLATION as an HRESULT, whatever the language of the message.
+            return ioex.HResult == unchecked((int)0x80070020);
         }
     }
 }

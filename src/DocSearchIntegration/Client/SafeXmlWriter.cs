@@ -65,7 +65,8 @@ namespace DocSearchIntegration.Client {
         }
 
         private static bool IsSharingException(IOException ioex) {
-            return ioex.Message.EndsWith("because it is being used by another process.");
+            // ERROR_SHARING_VIOLATION as an HRESULT, whatever the language of the message.
+            return ioex.HResult == unchecked((int)0x80070020);
         }
     }
 }

@@ -71,17 +71,18 @@ namespace DocSearchIntegration.Client
             // disk and releases the handle, so the later File.Delete is not blocked.
             File.Create(lockFile).Close();
 
-            // now we got the ids, let's get the files from the webservice
-            IEnumerable<string> files = SearchInfoHelper.GetFiles(searchInfo);
-
             List<string> fullPath = new List<string>();
+            SearchFileServiceClient fileClient = null;
             try
             {
+                // now we got the ids, let's get the files from the webservice
+                IEnumerable<string> files = SearchInfoHelper.GetFiles(searchInfo);
+
                 foreach (string file in files)
                 {
                     // A streamed net.tcp channel carries one request under Mono, so each file gets
-                    // its own client.
-                    SearchFileServiceClient fileClient = new SearchFileServiceClient();
+                    // its own client, closed once its file is written.
+                    fileClient = new SearchFileServiceClient();
                     using (Stream incomingFileStream = fileClient.GetSearchFile(file))
                     {
                         // Path.GetFileName drops any directory part of the remote name. Two remote
@@ -105,6 +106,7 @@ namespace DocSearchIntegration.Client
                             bufferManager.ReturnBuffer(writeBuffer);
                         }
                     }
+                    fileClient.Close();
                 }
 
                 loggingManager.LogTransaction(
@@ -118,12 +120,18 @@ namespace DocSearchIntegration.Client
             }
             catch (Exception ex)
             {
-                // Any failure removes every file already written for this order. The bare throw
-                // then rethrows the same exception with its original stack.
+                // Any failure aborts the open client and removes every file already written for
+                // this order and its lock file. The bare throw then rethrows the same exception
+                // with its original stack.
+                if (fileClient != null)
+                {
+                    fileClient.Abort();
+                }
                 foreach (string toDelete in fullPath)
                 {
                     fileHelper.SafeDelete(toDelete);
                 }
+                fileHelper.SafeDelete(lockFile);
                 loggingManager.LogTransaction(
                     searchInfo,
                     TransactionGroupActionType.FileDownload,
@@ -149,7 +157,7 @@ namespace DocSearchIntegration.Client
                     null,
                     GetType().ToString(),
                     "The XML has been saved on disk",
-                    LogLevel.Error);
+                    LogLevel.Debug);
                 // delete the lock file after the tmp keyword has been changed to xml
                 LogHelper.LogTransaction(String.Format("Order update {0} received, message {1}",
                                                        searchInfo.SearchOrderId, searchInfo.SearchXml));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Linq;
 using DocSearchIntegration.Services.Contracts;
 
@@ -19,7 +20,7 @@ namespace DocSearchIntegration.Client.Helper {
 
         /// <summary>
         /// Only files whose name starts with digits are loaded as order XML. A file that matches
-        /// but is malformed makes XElement.Load throw.
+        /// but is malformed is an order file with no order id or version.
         /// </summary>
         public bool TryGetVersionAndOrderId(string fileName , out int? orderId , out Guid? version) {
             var orderXmlHelper = new OrderXmlHelper();
@@ -30,7 +31,12 @@ namespace DocSearchIntegration.Client.Helper {
             var justNameOfFile = Path.GetFileNameWithoutExtension(fileName);
 
             if (MatchingOrderSearchFileNamePattern(justNameOfFile)) {
-                var doc = XElement.Load(fileName);
+                XElement doc;
+                try {
+                    doc = XElement.Load(fileName);
+                } catch (XmlException) {
+                    return true;
+                }
                 orderId = orderXmlHelper.GetorderId(orderId, doc);
                 version = orderXmlHelper.GetMessageVersion(version, doc);
                 return true;
