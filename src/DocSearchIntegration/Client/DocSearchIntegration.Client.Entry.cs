@@ -24,7 +24,7 @@ namespace DocSearchIntegration.Client {
         private static int Main(string[] args) {
             if (!CanRun()) {
                 Console.WriteLine("another instance already running in the same session.");
-                return -3;
+                return ReturnCode.AnotherInstanceAlreadyRunning;
             }
             CommandLineArguments commandLine;
 
@@ -36,14 +36,14 @@ namespace DocSearchIntegration.Client {
 
                 LogHelper.LogInfo(string.Format("DSI args: {0}" , commandLine));
 
-                var rac = EnsureDirectories();
+                var returnCode = EnsureDirectories();
 
-                if (rac != 0) {
-                    return rac;
+                if (returnCode != ReturnCode.Success) {
+                    return returnCode;
                 }
             } catch (ArgumentException argEx) {
                 LogHelper.LogError(argEx);
-                return -2;
+                return ReturnCode.WrongArgs;
             }
 
             // Checks every second whether the supervising process is still alive. Overlapping
@@ -68,10 +68,10 @@ namespace DocSearchIntegration.Client {
                 LogHelper.LogInfo(string.Format("DSI ended : {0}" , DateTime.Now.ToString("s")));
             } catch (Exception ex) {
                 LogHelper.LogError(ex);
-                return -1;
+                return ReturnCode.Fatal;
             }
 
-            return 0;
+            return ReturnCode.Success;
         }
 
         /// <summary>
@@ -84,12 +84,12 @@ namespace DocSearchIntegration.Client {
 
             if (string.IsNullOrEmpty(movedToFolder)) {
                 LogHelper.LogError(new ConfigurationErrorsException("missing movedToFolder in appSettings in your configuration"));
-                return -1;
+                return ReturnCode.Fatal;
             }
 
             if (string.IsNullOrEmpty(searchFileFolder)) {
                 LogHelper.LogError(new ConfigurationErrorsException("missing searchFileFolder in appSettings in your configuration"));
-                return -1;
+                return ReturnCode.Fatal;
             }
 
             if (!System.IO.Directory.Exists(movedToFolder)) {
@@ -103,7 +103,7 @@ namespace DocSearchIntegration.Client {
             ClientContext.GetInstance.MovedFolder = movedToFolder;
             ClientContext.GetInstance.SearchFileFolder = searchFileFolder;
 
-            return 0;
+            return ReturnCode.Success;
         }
 
         /// <summary>
