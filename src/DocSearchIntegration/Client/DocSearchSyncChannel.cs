@@ -51,7 +51,7 @@ namespace DocSearchIntegration.Client
                        ClientContext.GetInstance.Arguments,
                        null,
                        GetType().ToString(),
-                       String.Format("Client connected"),
+                       "Client connected",
                        LogLevel.Info);
                     
 
@@ -65,7 +65,7 @@ namespace DocSearchIntegration.Client
                        ClientContext.GetInstance.Arguments,
                        null,
                        GetType().ToString(),
-                       String.Format("Server did not allow connection"),
+                       "Server did not allow connection",
                        LogLevel.Info);
                     
                     ClientContext.StopSignal.Set();
@@ -80,7 +80,7 @@ namespace DocSearchIntegration.Client
                                        ClientContext.GetInstance.Arguments,
                                        ex,
                                        GetType().ToString(),
-                                       String.Format("Unhandled exception trying to connect"), 
+                                       "Unhandled exception trying to connect", 
                                        LogLevel.Info);
                 LogHelper.LogError(ex);
                 ClientContext.StopSignal.Set();
@@ -89,7 +89,7 @@ namespace DocSearchIntegration.Client
 
         private static void InnerChannelClosed(object sender, EventArgs e)
         {
-            LogHelper.LogInfo(String.Format("DSI channel closed."));
+            LogHelper.LogInfo("DSI channel closed.");
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace DocSearchIntegration.Client
         /// </summary>
         private void InnerChannelFaulted(object sender, EventArgs e)
         {
-            LogHelper.LogInfo(String.Format("DSI channel faulted."));
+            LogHelper.LogInfo("DSI channel faulted.");
             if (client != null)
             {
                 client.Abort();
@@ -109,7 +109,7 @@ namespace DocSearchIntegration.Client
             }
             else
             {
-                LogHelper.LogInfo(String.Format("DSI::no network")); 
+                LogHelper.LogInfo("DSI::no network"); 
             }
         }
 
@@ -122,7 +122,7 @@ namespace DocSearchIntegration.Client
                 try
                 {
                     client.HeartbeatWithConnectivityCheck();
-                    LogHelper.LogInfo(String.Format("DSI heartbeat")); 
+                    LogHelper.LogInfo("DSI heartbeat"); 
                 }
                 catch (Exception ex)
                 {
@@ -150,7 +150,7 @@ namespace DocSearchIntegration.Client
 
         public override void Close()
         {
-            LogHelper.LogInfo(String.Format("DocSearchSyncChannel.Close"));
+            LogHelper.LogInfo("DocSearchSyncChannel.Close");
             if (client == null)
             {
                 return;
