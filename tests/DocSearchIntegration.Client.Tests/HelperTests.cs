@@ -51,8 +51,8 @@ namespace DocSearchIntegration.Client.Tests {
             var helper = new OrderXmlHelper();
             var version = Guid.NewGuid();
 
-            Assert.Equal(42, helper.GetorderId(null, XElement.Parse("<Order><Head><OrderId>42</OrderId></Head></Order>")));
-            Assert.Equal(5, helper.GetorderId(5, XElement.Parse("<Order />")));
+            Assert.Equal(42, helper.GetOrderId(null, XElement.Parse("<Order><Head><OrderId>42</OrderId></Head></Order>")));
+            Assert.Equal(5, helper.GetOrderId(5, XElement.Parse("<Order />")));
             Assert.Equal(version, helper.GetMessageVersion(null, XElement.Parse("<Order version=\"" + version + "\" />")));
             Assert.Null(helper.GetMessageVersion(null, XElement.Parse("<Order><Head version=\"" + version + "\" /></Order>")));
         }

@@ -73,7 +73,7 @@ namespace DocSearchIntegration.Client
         {
             // Send blocks the writing thread until the UI thread has appended the text. Buffered
             // text is flushed first so the output keeps its order.
-            guiContext.Send(param0 =>
+            guiContext.Send(state =>
                 {
                     lock (bufferLock)
                     {

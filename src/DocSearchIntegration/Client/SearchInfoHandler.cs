@@ -13,7 +13,7 @@ using NLog;
 namespace DocSearchIntegration.Client
 {
     /// <summary>
-    /// Handles one search order: writes a .tmp lock file, downloads every result file into the
+    /// Handles one search order: writes a .lock file, downloads every result file into the
     /// search folder, then saves the order XML and deletes the lock. It also passes update messages
     /// to the registered handlers.
     /// </summary>
@@ -60,14 +60,14 @@ namespace DocSearchIntegration.Client
             LogHelper.LogInfo(String.Format("received order {0}", searchInfo.SearchOrderId));
             // generate an id for this order
             string orderId = Guid.NewGuid().ToString();
-            string xmlTempFileName;
+            string lockFileName;
             string xmlFileName;
             // generate file names for the xml and zip files
-            fileHelper.GetDocSearchUpdateMessageFileName(searchInfo.SearchOrderId, orderId, out xmlTempFileName,
+            fileHelper.GetDocSearchUpdateMessageFileName(searchInfo.SearchOrderId, orderId, out lockFileName,
                                                          out xmlFileName);
-            // write the .tmp lock file before processing begins
-            string lockFile = Path.Combine(SearchFileFolder, xmlTempFileName);
-            // File.Create returns an open stream. Closing it at once leaves an empty .tmp file on
+            // write the .lock file before processing begins
+            string lockFile = Path.Combine(SearchFileFolder, lockFileName);
+            // File.Create returns an open stream. Closing it at once leaves an empty .lock file on
             // disk and releases the handle, so the later File.Delete is not blocked.
             File.Create(lockFile).Close();
 
@@ -92,7 +92,7 @@ namespace DocSearchIntegration.Client
                         // The path is recorded before the file is opened, so the catch also
                         // deletes a file that failed partway through the copy.
                         fullPath.Add(localName);
-                        using (FileStream file1Stream = File.Open(localName, FileMode.Create, FileAccess.Write, FileShare.None))
+                        using (FileStream localFileStream = File.Open(localName, FileMode.Create, FileAccess.Write, FileShare.None))
                         {
                             var writeBuffer = bufferManager.TakeBuffer(BufferSize);
                             int bytesRead;
@@ -101,7 +101,7 @@ namespace DocSearchIntegration.Client
                             // and 18928 bytes.
                             while ((bytesRead = incomingFileStream.Read(writeBuffer, 0, writeBuffer.Length)) > 0)
                             {
-                                file1Stream.Write(writeBuffer, 0, bytesRead);
+                                localFileStream.Write(writeBuffer, 0, bytesRead);
                             }
                             bufferManager.ReturnBuffer(writeBuffer);
                         }

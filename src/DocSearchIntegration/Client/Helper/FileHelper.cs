@@ -37,7 +37,7 @@ namespace DocSearchIntegration.Client.Helper {
                 } catch (XmlException) {
                     return true;
                 }
-                orderId = orderXmlHelper.GetorderId(orderId, doc);
+                orderId = orderXmlHelper.GetOrderId(orderId, doc);
                 version = orderXmlHelper.GetMessageVersion(version, doc);
                 return true;
             }

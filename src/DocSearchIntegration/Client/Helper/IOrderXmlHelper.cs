@@ -8,7 +8,7 @@ namespace DocSearchIntegration.Client.Helper
         /// <summary>
         /// Takes the order id already known and the order XML, and returns the resulting id.
         /// </summary>
-        int? GetorderId(int? orderId, XElement orderXml);
+        int? GetOrderId(int? orderId, XElement orderXml);
         Guid? GetMessageVersion(Guid? version, XElement orderXml);
     }
 }

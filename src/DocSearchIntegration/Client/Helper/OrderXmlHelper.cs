@@ -9,7 +9,7 @@ namespace DocSearchIntegration.Client.Helper {
     public class OrderXmlHelper : IOrderXmlHelper {
         #region IOrderXmlHelper Members
 
-        public int? GetorderId(int? orderId , XElement orderXml) {
+        public int? GetOrderId(int? orderId , XElement orderXml) {
             // Reads the first OrderId element anywhere in the tree. Non-numeric text makes
             // int.Parse throw.
             var orderIdString = (string)orderXml.Descendants("OrderId").FirstOrDefault();
