@@ -118,9 +118,7 @@ namespace DocSearchIntegration.Client {
                 throw new System.InvalidOperationException(string.Format("Specified moved to folder {0} does not exist." , movedToFolder));
             }
 
-            var filters = "*.xml";
-            var files = System.IO.Directory.GetFiles(movedToFolder,filters);
-            return files;
+            return System.IO.Directory.GetFiles(movedToFolder, "*.xml");
         }
     }
 }

@@ -51,8 +51,6 @@ namespace DocSearchIntegration.Client.Helper {
         /// by the check on the first segment.
         /// </summary>
         public bool MatchingOrderSearchFileNamePattern(string fileNameWithoutExtension) {
-            var doesMatch = false;
-
             if (Path.HasExtension(fileNameWithoutExtension)) {
                 fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileNameWithoutExtension);
             }
@@ -72,7 +70,7 @@ namespace DocSearchIntegration.Client.Helper {
                 }
             }
 
-            return doesMatch;
+            return false;
         }
 
         public void GetDocSearchUpdateMessageFileName(int searchOrderId , string guidString , out string lockFileName , out string xmlFileName) {
@@ -97,7 +95,7 @@ namespace DocSearchIntegration.Client.Helper {
         }
 
         public string GetMenuUpdateFileName(UpdateMessageType messageType , Guid messageId) {
-            return string.Format("{0}_{1}.xml" , messageType.ToString() , (messageId)).ToString();
+            return string.Format("{0}_{1}.xml" , messageType , messageId);
         }
 
         public Match MatchingMenuUpdateFileNamePattern(string name) {

@@ -10,17 +10,17 @@ namespace DocSearchIntegration.Client.Helper {
         public static bool IsRemoteSession()
         {
             var systemMetricValue = GetSystemMetrics(SystemMetricIndex.SM_REMOTESESSION);
-            return systemMetricValue == 0 ? false : true;
+            return systemMetricValue != 0;
         }
 
         public static bool IsNetworkPresent() {
             var systemMetricValue = GetSystemMetrics(SystemMetricIndex.SM_NETWORK);
-            return (systemMetricValue & 1) == 0 ? false : true;
+            return (systemMetricValue & 1) != 0;
         }
 
         public static bool IsSlowMachine() {
             var systemMetricValue = GetSystemMetrics(SystemMetricIndex.SM_SLOWMACHINE);
-            return systemMetricValue > 0 ? true : false;
+            return systemMetricValue > 0;
         }
     }
 }
